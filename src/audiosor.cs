@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// This holds no state and does nothing at runtime, because both lifecycle methods are empty.
+/// </summary>
+public class audiosor : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
