@@ -27,6 +27,10 @@ public class DroneWeaponUI : MonoBehaviour
         Offset(values["delay"], WeaponUI.Delay);
     }
 
+    public void SetAmmoUI(Vector2 context) => Offset(context, WeaponUI.Ammo);
+    public void SetReloadUI(Vector2 context) => Offset(context, WeaponUI.Reload);
+    public void SetDelayUI(Vector2 context) => Offset(context, WeaponUI.Delay);
+
     private void Offset(Vector2 context, WeaponUI type)
     {
         float remaining = context.x / context.y;
