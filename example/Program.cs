@@ -14,8 +14,8 @@ public static class Program
     {
         Scenes.Register();
         Engine.LoadScene(0);
-        if (!RunUntil(() => Scenes.LobbyPanel != null)) return 1;
-        var lobby = Scenes.LobbyPanel;
+        if (!RunUntil(() => GameObject.Find("Lobby") != null)) return 1;
+        var lobby = GameObject.Find("Lobby").GetComponent<TempPanelBehavior>();
         if (!RunUntil(() => PhotonNetwork.InRoom || lobby.panels[1].activeSelf)) return 1;
         while (!PhotonNetwork.InRoom && lobby.panels[1].activeSelf)
         {
@@ -36,12 +36,12 @@ public static class Program
         var drone = GameObject.FindWithTag("Camera_Target").transform.parent.gameObject;
         Debug.Log($"Team joined: {(byte)PhotonNetwork.LocalPlayer.CustomProperties["Team"]}; {drone.name} spawned");
         drone.GetComponent<DroneMovement>().onBulletFire.AddListener(() => Debug.Log("Shot fired"));
-        Scenes.ArenaTarget.OnDestroyed.AddListener(() => Debug.Log("Target destroyed"));
+        GameObject.Find("Target").GetComponent<GenericTarget>().OnDestroyed.AddListener(() => Debug.Log("Target destroyed"));
         Pointer.current.position.value = new Vector2(Screen.width / 2f, Screen.height / 2f);
         return RunUntil(() =>
         {
             drone.SendMessage("OnFire", new InputValue(1f));
-            return Scenes.ArenaTarget == null;
+            return GameObject.Find("Target") == null;
         }) ? 0 : 1;
     }
 

@@ -13,8 +13,6 @@ using UnityEngine.VFX;
 /// </summary>
 public static class Scenes
 {
-    public static TempPanelBehavior LobbyPanel;
-    public static GenericTarget ArenaTarget;
     private static GameObject s_playerEntry, s_bullet;
 
     public static void Register()
@@ -52,7 +50,7 @@ public static class Scenes
     {
         var network = Add<InitializeNetwork>("Lobby");
         var lobby = network.gameObject;
-        var panel = LobbyPanel = lobby.AddComponent<TempPanelBehavior>();
+        var panel = lobby.AddComponent<TempPanelBehavior>();
         lobby.AddComponent<PhotonView>();
         var ready = lobby.AddComponent<ReadyUp>();
         var sounds = lobby.AddComponent<InterfaceSounds>();
@@ -101,7 +99,7 @@ public static class Scenes
 
     public static void Arena()
     {
-        var target = ArenaTarget = Add<GenericTarget>("Target", null, "Target");
+        var target = Add<GenericTarget>("Target", null, "Target");
         target.transform.position = new Vector3(0, 1, 20);
         target.gameObject.AddComponent<SphereCollider>().radius = 1;
         Add<MeshRenderer>("TargetMesh", target.transform, "DamageFlash");

@@ -96,6 +96,8 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
+        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.activeInHierarchy && o.name == name);
+
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
