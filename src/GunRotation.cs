@@ -33,10 +33,6 @@ public class GunRotation
     {
         // CalculateAngle reads _speed, so it must be set before RotateTurret runs.
         _speed = approxProjectileSpeed;
-        // Pitch is set first. The slerps below aim on the horizontal plane only, because the y of
-        // each direction is zeroed.
-        RotateTurret();
-        
         var crosshairPos = crosshair.position;
         
         var parent = pivotTransform.parent;
@@ -53,7 +49,10 @@ public class GunRotation
             Quaternion.LookRotation(new Vector3(pivot.x, 0, pivot.z));
         pivotTransform.rotation =
             Quaternion.Slerp(pivotTransform.rotation, rotationToPivot, Time.fixedDeltaTime * _turnSpeed);
-        
+
+        // The slerps above aim on the horizontal plane only, because the y of each direction is
+        // zeroed. Pitch is set after them, so they don't flatten it.
+        RotateTurret();
     }
     
     private float? RotateTurret()

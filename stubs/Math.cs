@@ -21,6 +21,7 @@ namespace UnityEngine
         public static Vector3 right => new(1, 0, 0);
         public float magnitude => MathF.Sqrt(Dot(this, this));
         public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
+        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
