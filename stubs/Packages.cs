@@ -115,7 +115,6 @@ namespace UnityEngine.VFX
         private readonly Dictionary<string, float> _floats = new();
         public bool isPlaying { get; private set; }
         public void SetFloat(string name, float f) => _floats[name] = f;
-        public float GetFloat(string name) => _floats.GetValueOrDefault(name);
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
     }

@@ -43,10 +43,11 @@ namespace Photon.Realtime
     public class TypedLobby
     {
         public static readonly TypedLobby Default = new(null, LobbyType.Default);
-        public readonly string Name;
-        public readonly LobbyType Type;
 
-        public TypedLobby(string name, LobbyType type) => (Name, Type) = (name, type);
+        /// <summary>No server keeps lobbies, so neither value is used.</summary>
+        public TypedLobby(string name, LobbyType type)
+        {
+        }
     }
 
     public class RoomOptions
