@@ -66,8 +66,11 @@ namespace UnityEngine
             Time.frameCount++;
             Time.now += deltaTime;
             Time.delta = deltaTime;
-            foreach (var b in Live(false))
-                if (b.live && !b.started && (b.started = true)) Send(b, "Start");
+            foreach (var b in Live(false).Where(b => !b.started))
+            {
+                b.started = true;
+                Send(b, "Start");
+            }
             while (s_fixedTime + Time.fixedDeltaTime <= Time.now + 1e-6)
             {
                 s_fixedTime += Time.fixedDeltaTime;
@@ -102,10 +105,7 @@ namespace UnityEngine
             foreach (var go in objects.ToArray())
                 if (go.transform.parent is null && !go.kept) Remove(go);
             Build(scenes[index]);
-            if (loading != null)
-            {
-                (loading.progress, loading.isDone, loading) = (1, true, null);
-            }
+            if (loading != null) (loading.progress, loading.isDone, loading) = (1, true, null);
             SceneManager.Loaded(index);
         }
 
