@@ -44,10 +44,10 @@ public class TeamManager : MonoBehaviourPunCallbacks
                 break;
         }
 
-        if (TeamFull(pendingTeam))
+        if (TeamFull(pendingTeam) || AllPlayersJoined())
         {
-            // Buffered so late joiners also switch pendingTeam; this runs on every client, the
-            // master included.
+            // Sent when the team is full or everyone in the room has a team. Buffered so late
+            // joiners also switch pendingTeam; this runs on every client, the master included.
             photonView.RPC("SwitchTeams", RpcTarget.AllBufferedViaServer);
         }
     }

@@ -52,6 +52,7 @@ public class TeamTests : EngineTest
         Assert.Equal(new[] { "red", "done" }, Joins(2, 2, 2));
         Assert.Equal(new[] { "done" }, Joins(1, 1, 1));
         Assert.Equal(new[] { "done" }, Joins(8, 4, 4));
+        Assert.Equal(new[] { "done" }, Joins(8, 3, 3));
     }
 
     // J8
