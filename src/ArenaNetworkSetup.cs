@@ -60,16 +60,17 @@ public class ArenaNetworkSetup : MonoBehaviourPunCallbacks
         var tMsg = tTestConnection ? _connectTest : _roomTest;
         var final = tIsConnected ? tMsg + _pass : tMsg + _fail;
         Debug.Log(LogPrefix + final);
-        // On the connection test, ConnectionEstablished is invoked whether or not the check
-        // passed. A failed check invokes ConnectionFailed first, so listeners can receive both
-        // events.
+        // On the connection test, a failed check invokes ConnectionFailed and a passed check
+        // invokes ConnectionEstablished.
         if (tTestConnection)
         {
             if (!tIsConnected)
+            {
                 ReportFailedConnection();
-            else
-                Debug.Log("~connectExisting connection found!");
+                return;
+            }
 
+            Debug.Log("~connectExisting connection found!");
             ConnectionEstablished.Invoke();
             return;
         }

@@ -12,15 +12,15 @@ public class BlackFade
     {
         Debug.Log($"Fading in: {FadeIn}");
         var timeLeft = seconds;
-        var lerpA = FadeIn ? 0 : seconds; 
-        var lerpB = FadeIn ? seconds : 0; 
+        var lerpA = FadeIn ? 0f : 1f; 
+        var lerpB = FadeIn ? 1f : 0f; 
 
         while (timeLeft > 0)
         {
             timeLeft -= Time.deltaTime;
-            // Lerp clamps timeLeft to 0..1, so alpha only moves during the last second and ends at
-            // lerpA. Until then it stays at lerpB.
-            var lerp = Mathf.Lerp(lerpA, lerpB, timeLeft);
+            // The share of time left runs from 1 to 0, so alpha moves from lerpB to lerpA over the
+            // whole fade.
+            var lerp = Mathf.Lerp(lerpA, lerpB, timeLeft / seconds);
             imageBlack.color = new Color(0, 0, 0, lerp);
 
             yield return null;

@@ -52,6 +52,7 @@ public class DroneMovement : CanFireBullets
 
     private void OnJump()
     {
+        if (!photonView.IsMine) { return; }
         wheelRigidBody.AddForce(Vector3.up * jumpForce, ForceMode.Impulse);
     }
 

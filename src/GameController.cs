@@ -17,10 +17,16 @@ public class GameController : MonoBehaviourPunCallbacks
         spotLoading = GetComponent<SpotLoading>();
     }
 
+    public override void OnDisable()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     private void Awake()
     {
         if (gameController != null) {
             Destroy(this);
+            return;
         } 
         else {
             gameController = this;

@@ -47,16 +47,17 @@ public class TeamManager : MonoBehaviourPunCallbacks
         if (TeamFull(pendingTeam) || AllPlayersJoined())
         {
             // Sent when the team is full or everyone in the room has a team. Buffered so late
-            // joiners also switch pendingTeam; this runs on every client, the master included.
-            photonView.RPC("SwitchTeams", RpcTarget.AllBufferedViaServer);
+            // joiners also switch pendingTeam; this runs on every client, the master included,
+            // so it carries the master's count: only the master's team lists are filled.
+            photonView.RPC("SwitchTeams", RpcTarget.AllBufferedViaServer, AllPlayersJoined());
         }
     }
 
     [PunRPC]
-    private void SwitchTeams()
+    private void SwitchTeams(bool allPlayersJoined)
     {
         // Finishes early once everyone in the room has a team, e.g. 3 players in an 8-player room.
-        if (AllPlayersJoined())
+        if (allPlayersJoined)
         {
             FinishedTeams.Invoke();
             return;

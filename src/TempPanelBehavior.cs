@@ -220,6 +220,9 @@ public class TempPanelBehavior : MonoBehaviour
             case StatusStages.Ready:
                 roomElements.SetActive(status == StatusStages.Ready);
                 break;
+            default:
+                roomElements.SetActive(false);
+                break;
         }
     }
 
@@ -243,6 +246,7 @@ public class TempPanelBehavior : MonoBehaviour
         if (AllReady())
         {
             Debug.Log("Confirmed all players are ready.");
+            if (_coroutine != null) { StopCoroutine(_coroutine); }
             _coreCountdown = 3;
             _coroutine = Wait(0.75f);
             StartCoroutine(_coroutine);

@@ -105,7 +105,7 @@ public class ConnectTests : EngineTest
         QuickConnect();
         Frames();
         _setup.TestConnection();
-        Assert.Equal(new[] { "failed", "established" }, _events);
+        Assert.Equal(new[] { "failed" }, _events);
         Assert.Contains("~connectExisting Connection: Fail", Log);
 
         _button.tmpInputRoomName.text = "Arena7";

@@ -57,6 +57,9 @@ public class DroneTests : EngineTest
         var bob = PhotonNetwork.CurrentRoom.AddPlayer("Bob");
         drone.GetPhotonView().TransferOwnership(bob);
         drone.SendMessage("OnMove", new InputValue(new Vector2(0, 1)));
+        var fall = wheel.velocity.y;
+        drone.SendMessage("OnJump", new InputValue(1f));
+        Assert.Equal(fall, wheel.velocity.y);
         Frames();
         Assert.Equal(Vector3.zero, wheel.angularVelocity);
         drone.GetPhotonView().TransferOwnership(PhotonNetwork.LocalPlayer);
@@ -69,7 +72,7 @@ public class DroneTests : EngineTest
         drone.SendMessage("OnBrake", new InputValue(1f));
         Frames();
         Assert.Equal(Vector3.zero, wheel.angularVelocity);
-        var fall = wheel.velocity.y;
+        fall = wheel.velocity.y;
         drone.SendMessage("OnJump", new InputValue(1f));
         Assert.Equal(fall + 5, wheel.velocity.y, 3);
         Frames(5);

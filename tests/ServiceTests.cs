@@ -12,10 +12,13 @@ public class ServiceTests : EngineTest
     {
         Arena();
         var director = GameObject.Find("UI_Director").GetComponent<UI_Director>();
+        director.TimeFromBlack = 2;
         Frames();
         Assert.True(director.blurRenderer.enabled);
         Assert.Equal(0.35f, director.blurRenderer.material.GetFloat("_Smoothness"));
         Assert.True(director.blackFade.imageBlack.color.a > 0.9f);
+        Engine.Run(1f);
+        Assert.Equal(0.5f, director.blackFade.imageBlack.color.a, 1);
         Engine.Run(1.1f);
         Assert.True(director.blackFade.imageBlack.color.a < 0.05f);
         director.blurRenderer.material.SetFloat("_Smoothness", 1);

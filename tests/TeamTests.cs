@@ -18,6 +18,10 @@ public class TeamTests : EngineTest
         Assert.Equal(("\\\\ Blue Team\nAlice", "Red Team //"), (ui.BlueList.text, ui.RedList.text));
         teams.GetComponent<TeamJoinController>().Join();
         Assert.Single(manager.blueTeam);
+        // A client other than the master has empty lists and follows the master's count.
+        manager.blueTeam.Clear();
+        manager.photonView.RPC("SwitchTeams", RpcTarget.All, true);
+        Assert.Equal(TeamManager.Teams.Blue, manager.pendingTeam);
     }
 
     [Fact]
@@ -83,5 +87,9 @@ public class TeamTests : EngineTest
         spot.photonView.RPC("OnJoinedTeam", RpcTarget.All, SpotLoading.SpotType.Red);
         Assert.Equal(new[] { PhotonNetwork.LocalPlayer }, controller.RedTeam);
         Assert.Equal("All Teams Ready.", Log[^1]);
+        new GameObject("Duplicate").AddComponent<GameController>();
+        Frames();
+        Engine.LoadScene(3);
+        Assert.Null(GameObject.Find("Duplicate"));
     }
 }
