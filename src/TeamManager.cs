@@ -44,12 +44,13 @@ public class TeamManager : MonoBehaviourPunCallbacks
                 break;
         }
 
-        if (TeamFull(pendingTeam) || AllPlayersJoined())
+        var allPlayersJoined = AllPlayersJoined();
+        if (TeamFull(pendingTeam) || allPlayersJoined)
         {
             // Sent when the team is full or everyone in the room has a team. Buffered so late
             // joiners also switch pendingTeam; this runs on every client, the master included,
             // so it carries the master's count: only the master's team lists are filled.
-            photonView.RPC("SwitchTeams", RpcTarget.AllBufferedViaServer, AllPlayersJoined());
+            photonView.RPC("SwitchTeams", RpcTarget.AllBufferedViaServer, allPlayersJoined);
         }
     }
 
