@@ -53,7 +53,6 @@ public class ConnectTests : EngineTest
         });
     }
 
-    // J6
     [Fact]
     public void QuickConnectJoinsTheTypedRoomAndNamesThePlayer()
     {

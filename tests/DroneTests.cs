@@ -8,7 +8,6 @@ using Xunit;
 
 public class DroneTests : EngineTest
 {
-    // J9
     [Fact]
     public void SpawnMakesTheRollerBotAtTheTeamSpawnAndDissolvesIn()
     {
@@ -46,7 +45,6 @@ public class DroneTests : EngineTest
         Assert.Null(roomObject.GetPhotonView().Owner);
     }
 
-    // J10
     [Fact]
     public void InputDrivesTheWheelAndTheParts()
     {
@@ -88,7 +86,6 @@ public class DroneTests : EngineTest
         Near((Camera.main.transform.position - label.position).normalized, label.forward);
     }
 
-    // J11
     [Fact]
     public void FiringSpendsARoundAndEveryClientSpawnsTheBullet()
     {

@@ -6,7 +6,6 @@ using Xunit;
 
 public class LobbyTests : EngineTest
 {
-    // J1
     [Fact]
     public void BootLoadsTheLobbyWhileTheBarFollowsProgress()
     {
@@ -24,7 +23,6 @@ public class LobbyTests : EngineTest
         Assert.True(bar == null);
     }
 
-    // J2
     [Fact]
     public void AskedNameIsSavedFoundNextRunAndRenamesInRoom()
     {
@@ -65,7 +63,6 @@ public class LobbyTests : EngineTest
         Assert.Equal("Alice", PhotonNetwork.NickName);
     }
 
-    // J3
     [Fact]
     public void SavedNameConnectsJoinsPie42AndListsPlayers()
     {
@@ -94,7 +91,6 @@ public class LobbyTests : EngineTest
         Assert.Equal(2, panel.playerListTransform.gameObject.GetComponentsInChildren<PlayerEntry>().Length);
     }
 
-    // J4
     [Fact]
     public void AllReadyCountsDownAndTheMasterLoadsTheArena()
     {
@@ -135,7 +131,6 @@ public class LobbyTests : EngineTest
         Assert.Equal(entry.not_Color, entry.background.color);
     }
 
-    // J5
     [Fact]
     public void OfflineModeJoinsAsLocalPlayerAndHidesTheArenaIntro()
     {

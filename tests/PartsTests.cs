@@ -5,7 +5,6 @@ using Xunit;
 
 public class PartsTests : EngineTest
 {
-    // J12
     [Fact]
     public void BulletHitDamagesFlashesAndDestroys()
     {
@@ -53,7 +52,6 @@ public class PartsTests : EngineTest
         Assert.True(owner == null);
     }
 
-    // J13
     [Fact]
     public void TestTurretAimsAtTheTargetAndFiresThreeRoundsPerReload()
     {

@@ -6,7 +6,6 @@ using Xunit;
 
 public class ServiceTests : EngineTest
 {
-    // J15
     [Fact]
     public void ArenaIntroFadesFromBlackAndRestoresOnQuit()
     {
@@ -28,7 +27,6 @@ public class ServiceTests : EngineTest
         Assert.False(director.gameObject.activeSelf);
     }
 
-    // J16
     [Fact]
     public void BarsSoundsStatusAndEntriesShowTheirState()
     {
@@ -84,7 +82,6 @@ public class ServiceTests : EngineTest
         Assert.Equal(entry.not_Color, entry.background.color);
     }
 
-    // J17
     [Fact]
     public void ServicesAreMadeOnce()
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 public class StateTests : EngineTest
 {
-    // J14: state 0 begins from Awake unless standBy; SetState begins another; ArenaTime counts fixed time.
+    // State 0 begins from Awake unless standBy; SetState begins another; ArenaTime counts fixed time.
     [Fact]
     public void StateMachineBeginsStateZeroAndCountsArenaTime()
     {

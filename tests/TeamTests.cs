@@ -5,7 +5,6 @@ using Xunit;
 
 public class TeamTests : EngineTest
 {
-    // J7
     [Fact]
     public void ArenaJoinsOneTeamPerClientAndListsIt()
     {
@@ -59,7 +58,6 @@ public class TeamTests : EngineTest
         Assert.Equal(new[] { "done" }, Joins(8, 3, 3));
     }
 
-    // J8
     [Fact]
     public void SceneLoadOpensTheSpotChoice()
     {
