@@ -53,18 +53,18 @@ public class ArenaNetworkSetup : MonoBehaviourPunCallbacks
 
     private void RunTest(Test test)
     {
-        var tTestConnection = test == Test.IsConnection;
+        var isConnectionTest = test == Test.IsConnection;
         // The connection test reads IsConnectedAndReady. The room test reads InRoom.
-        var tIsConnected = test == Test.IsConnection ? IsConnectedAndReady : InRoom;
+        var passed = isConnectionTest ? IsConnectedAndReady : InRoom;
 
-        var tMsg = tTestConnection ? _connectTest : _roomTest;
-        var final = tIsConnected ? tMsg + _pass : tMsg + _fail;
+        var testLabel = isConnectionTest ? _connectTest : _roomTest;
+        var final = passed ? testLabel + _pass : testLabel + _fail;
         Debug.Log(LogPrefix + final);
         // On the connection test, a failed check invokes ConnectionFailed and a passed check
         // invokes ConnectionEstablished.
-        if (tTestConnection)
+        if (isConnectionTest)
         {
-            if (!tIsConnected)
+            if (!passed)
             {
                 ReportFailedConnection();
                 return;
@@ -76,7 +76,7 @@ public class ArenaNetworkSetup : MonoBehaviourPunCallbacks
         }
 
         // A failed room test invokes no event.
-        if (!tIsConnected)
+        if (!passed)
             return;
 
         Debug.Log("~connectConnection Established!");

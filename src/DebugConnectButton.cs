@@ -38,23 +38,23 @@ public class DebugConnectButton : MonoBehaviour
     {
         // Both bounds are inclusive. With a limit of (3, 12), 3 and 12 characters pass, while 2
         // and 13 fail.
-        var tNickname = tmpInputNickname.text.Length >= nameCharLimit.x &&
-                        !(tmpInputNickname.text.Length > nameCharLimit.y);
+        var nicknameValid = tmpInputNickname.text.Length >= nameCharLimit.x &&
+                            !(tmpInputNickname.text.Length > nameCharLimit.y);
 
-        var tRoomName = tmpInputRoomName.text.Length >= roomCharLimit.x &&
-                        !(tmpInputRoomName.text.Length > roomCharLimit.y);
+        var roomNameValid = tmpInputRoomName.text.Length >= roomCharLimit.x &&
+                            !(tmpInputRoomName.text.Length > roomCharLimit.y);
 
-        if (!tNickname)
+        if (!nicknameValid)
             tmpInputNickname.Select();
 
         // When both fields fail, the room field is selected last and ends up focused.
-        if (!tRoomName)
+        if (!roomNameValid)
             tmpInputRoomName.Select();
 
-        if (tNickname & tRoomName)
+        if (nicknameValid & roomNameValid)
             GetComponent<Button>().Select();
 
-        settingsValid.Invoke(tNickname & tRoomName);
+        settingsValid.Invoke(nicknameValid & roomNameValid);
     }
 
     public void SubmitEntry()
