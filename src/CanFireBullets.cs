@@ -64,9 +64,7 @@ public class CanFireBullets : ArenaObject
     [PunRPC]
     public void Network_SingleShot()
     {
-        var locLaunch = bulletProperties.launchParameters;
-        var locDamage = bulletProperties.damageUnit;
-        SpawnBullet(locLaunch, locDamage);
+        SpawnBullet(bulletProperties.launchParameters, bulletProperties.damageUnit);
         shootFlare.ShowFlare(flareIntensity);
         onBulletFire.Invoke();
     }
@@ -74,11 +72,10 @@ public class CanFireBullets : ArenaObject
     private void SpawnBullet(BulletProperties.LaunchParameters launch,
         BulletProperties.DamageUnit damage)
     {
-        var transform1 = spawningTransform.transform;
         // The bullet uses a plain Instantiate, not a network object, so each client simulates its
         // own copy and its own hits.
-        var spawnedBullet = Instantiate(bulletPrefab, spawningTransform.position, transform1.rotation);
-        spawnedBullet.GetComponent<Rigidbody>().velocity = launch.speed * transform1.forward;
+        var spawnedBullet = Instantiate(bulletPrefab, spawningTransform.position, spawningTransform.rotation);
+        spawnedBullet.GetComponent<Rigidbody>().velocity = launch.speed * spawningTransform.forward;
         spawnedBullet.GetComponent<Bullet>().damageUnit = damage;
     }
 }

@@ -60,8 +60,8 @@ public class DroneMovement : CanFireBullets
 
     public override void FixedUpdate()
     {
-        wheelRigidBody.AddTorque(camTarget.right * (_forwardInput));
-        wheelRigidBody.AddTorque(camTarget.forward * ((_strifeInput * -1f)));
+        wheelRigidBody.AddTorque(camTarget.right * _forwardInput);
+        wheelRigidBody.AddTorque(camTarget.forward * (_strifeInput * -1f));
 
         if (_brakingInput)
         {

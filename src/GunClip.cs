@@ -22,15 +22,11 @@ public class GunClip
 
     public Dictionary<string, Vector2> ClipUI_Info()
     {
-        var locCurrent = new Vector2(CurrentAmmo, MaxAmmo);
-        var ReloadS = new Vector2(_currentReloadTime, maxReloadTime);
-        var DelayS = new Vector2(_currentDelayTime, maxDelayTime);
-
         return new Dictionary<string, Vector2>()
         {
-            { "ammo", locCurrent },
-            { "reload", ReloadS },
-            { "delay", DelayS }
+            { "ammo", new Vector2(CurrentAmmo, MaxAmmo) },
+            { "reload", new Vector2(_currentReloadTime, maxReloadTime) },
+            { "delay", new Vector2(_currentDelayTime, maxDelayTime) }
         };
     }
 

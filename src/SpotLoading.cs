@@ -58,13 +58,12 @@ public class SpotLoading : MonoBehaviourPun
 
     bool TeamFull(SpotType team)
     {
-        bool teamFull = team switch
+        return team switch
         {
             SpotType.Blue => GameController.gameController.BlueTeam.Count >= _teamSize,
             SpotType.Red => GameController.gameController.RedTeam.Count >= _teamSize,
             _ => false
         };
-        return teamFull;
     }
 
     void NextStep()

@@ -175,9 +175,7 @@ public class TempPanelBehavior : MonoBehaviour
 
             var instanceEntry = entry.GetComponent<PlayerEntry>();
             
-            var nickname = player.Value.NickName;
-            instanceEntry.Nickname = nickname;
-            
+            instanceEntry.Nickname = player.Value.NickName;
 
             instanceEntry.isMaster = player.Value.IsMasterClient;
             playerEntries.Add(entry);
