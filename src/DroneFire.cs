@@ -159,9 +159,9 @@ public class DroneFire : MonoBehaviour
         if (!angle.HasValue)
             return null;
 
-        var transformP = arm.transform;
-        transformP.localEulerAngles =
-            new Vector3(360f - (float)angle, transformP.localEulerAngles.y, 0);
+        var armTransform = arm.transform;
+        armTransform.localEulerAngles =
+            new Vector3(360f - (float)angle, armTransform.localEulerAngles.y, 0);
         return angle;
     }
 

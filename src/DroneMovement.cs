@@ -21,7 +21,7 @@ public class DroneMovement : CanFireBullets
     #endregion
 
     private float _forwardInput;
-    private float _strifeInput;
+    private float _strafeInput;
     private bool _brakingInput;
 
     // Start is called before the first frame update
@@ -41,7 +41,7 @@ public class DroneMovement : CanFireBullets
         if (!photonView.IsMine) { return; }
         Vector3 dir = i.Get<Vector2>();
         _forwardInput = dir.y * movementSpeed;
-        _strifeInput = dir.x * movementSpeed;
+        _strafeInput = dir.x * movementSpeed;
     }
 
     private void OnBrake(InputValue i)
@@ -61,7 +61,7 @@ public class DroneMovement : CanFireBullets
     public override void FixedUpdate()
     {
         wheelRigidBody.AddTorque(camTarget.right * _forwardInput);
-        wheelRigidBody.AddTorque(camTarget.forward * (_strifeInput * -1f));
+        wheelRigidBody.AddTorque(camTarget.forward * (_strafeInput * -1f));
 
         if (_brakingInput)
         {

@@ -23,7 +23,7 @@ public class PlayerSpawn : MonoBehaviourPunCallbacks
         // If Team is absent, teamInt stays 0 and the player spawns blue. Any value other than 0
         // spawns red.
         locPlayer.CustomProperties.TryGetValue("Team", out byte teamInt);
-        var spawnLocation = SetSpawnPosition(teamInt);
+        var spawnLocation = GetSpawnPosition(teamInt);
 
         // PhotonNetwork loads the prefab by name, so a prefab named RollerBot must sit under a
         // Resources folder.
@@ -36,23 +36,23 @@ public class PlayerSpawn : MonoBehaviourPunCallbacks
         CollectTargets();
     }
 
-    private Vector3 SetSpawnPosition(byte teamInt)
+    private Vector3 GetSpawnPosition(byte teamInt)
     {
-        var bothSpawns = teamInt == 0 ? blueSpawn.position : redSpawn.position;
+        var markerPosition = teamInt == 0 ? blueSpawn.position : redSpawn.position;
         // Only x and z come from the marker, and the height is always SpawnHeight.
-        return new Vector3(bothSpawns.x, SpawnHeight, bothSpawns.z);
+        return new Vector3(markerPosition.x, SpawnHeight, markerPosition.z);
     }
 
     private void CollectTargets()
     {
         camTargets = GameObject.FindGameObjectsWithTag("Camera_Target");
-        foreach (var targeters in camTargets)
-            targetGroup.AddMember(targeters.transform, 1, 1);
+        foreach (var target in camTargets)
+            targetGroup.AddMember(target.transform, 1, 1);
 
         camTargets = GameObject.FindGameObjectsWithTag("Crosshair");
         // Crosshairs get weight 0.15 and radius 0.25 against 1 and 1 for camera targets, so the
         // framing favours the bots.
-        foreach (var targeters in camTargets)
-            targetGroup.AddMember(targeters.transform, 0.15f, 0.25f);
+        foreach (var target in camTargets)
+            targetGroup.AddMember(target.transform, 0.15f, 0.25f);
     }
 }
