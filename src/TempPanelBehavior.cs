@@ -213,15 +213,7 @@ public class TempPanelBehavior : MonoBehaviour
     {
         Debug.Log($"Current Status: {status}");
         assetCache.statusIcon.color = assetCache.colors[(int)status];
-        switch (status)
-        {
-            case StatusStages.Ready:
-                roomElements.SetActive(status == StatusStages.Ready);
-                break;
-            default:
-                roomElements.SetActive(false);
-                break;
-        }
+        roomElements.SetActive(status == StatusStages.Ready);
     }
 
     public void SetReadyUp(int i, bool isReady)
