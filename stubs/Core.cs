@@ -193,7 +193,6 @@ namespace UnityEngine.Events
     {
         protected readonly List<TAction> calls = new();
         public void AddListener(TAction call) => calls.Add(call);
-        public void RemoveListener(TAction call) => calls.Remove(call);
     }
 
     public class UnityEvent : UnityEventBase<UnityAction>
